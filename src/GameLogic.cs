@@ -381,7 +381,7 @@ public class GameLogic : MonoBehaviour
 
 	public void RateGame(){
 		AudioManager.Instance.PlayClickSound ();
-		CrossPlatform.Instance.RateGame ("com.ixrenex.game.snakevortex");
+		CrossPlatform.Instance.RateGame (PlatformConstants.app_id);
 	}
 
 	public void showLeaderborad(){
@@ -392,7 +392,7 @@ public class GameLogic : MonoBehaviour
 	public void shareGame(){
 		AudioManager.Instance.PlayClickSound ();
 		string text = LeanLocalization.GetTranslationText ("Share_Msg_for_over");
-		CrossPlatform.Instance.ShareGame (string.Format(text,currentScore), "market://details?id=com.ixrenex.game.snakevortex","share_thumbimg.jpg");
+		CrossPlatform.Instance.ShareGame (string.Format(text,currentScore), PlatformConstants.share_url, PlatformConstants.share_thumbimg);
 	}
 
 	public void WatchVideoContinueGame(){
