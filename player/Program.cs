@@ -139,7 +139,7 @@ public static class Program
             Console.WriteLine("snake " + head.transform.Find("CountText").GetComponent<TextMeshPro>().text + ", head in lane " + Lane(head.transform)
                 + " at z " + headZ.ToString("0.0", CultureInfo.InvariantCulture));
         }
-        Console.WriteLine("tunnel rings " + mTunnel.childCount + ", from z " + (mTunnel.childCount == 0 ? "-" : mTunnel.GetChild(0).position.z.ToString("0")));
+        Console.WriteLine("tunnel rings " + mTunnel.childCount + ", from z " + mTunnel.GetChild(0).position.z);
         foreach (IGrouping<float, Transform> row in Enumerable.Range(0, mElements.childCount).Select(i => mElements.GetChild(i).GetChild(0))
             .Where(e => e.position.z > headZ).GroupBy(e => (float)Math.Round(e.position.z)))
         {
