@@ -33,7 +33,7 @@ public class AudioManager : MonoBehaviour
         mClickSound = Resources.Load<AudioClip>("click");
     }
 
-    public bool IsSoundOn
+    private bool IsSoundOn
     {
         get
         {
