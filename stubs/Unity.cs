@@ -167,16 +167,16 @@ namespace UnityEngine
         }
 
         public bool activeSelf => mActive;
-        public bool activeInHierarchy => mActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => mActive && ParentActive;
+        bool ParentActive => transform.parent == null || transform.parent.gameObject.activeInHierarchy;
         public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
             if (value == mActive) return;
-            bool parentActive = transform.parent == null || transform.parent.gameObject.activeInHierarchy;
-            if (!value && parentActive) Wake(false);
+            if (!value && ParentActive) Wake(false);
             mActive = value;
-            if (value && parentActive) Wake(true);
+            if (value && ParentActive) Wake(true);
         }
 
         // Awake (the first time) and OnEnable, or OnDisable, down an active hierarchy.
