@@ -167,7 +167,7 @@ public class GameLogic : MonoBehaviour
 		if (TheGame.Instance.CurrentState == GameState.Playing) {
 			Vector3 euler = new Vector3 (0,0,mSnakehead.transform.eulerAngles.z+rotateSpeedZ*finger [0].ScreenDelta.x);
 			mSnakehead.transform.eulerAngles = euler;
-		} else if (TheGame.Instance.CurrentState != GameState.Pause) {
+		} else if (TheGame.Instance.CurrentState != GameState.Pause && TheGame.Instance.CurrentState != GameState.WaitForContinue) {
 			System.GC.Collect ();
 			AudioManager.Instance.PlayClickSound ();
 			StartGame();
@@ -175,7 +175,7 @@ public class GameLogic : MonoBehaviour
 	}
 
 	void OnTap(LeanFinger finger){
-		if (!LeanTouch.GuiInUse && TheGame.Instance.CurrentState == GameState.Pause) {
+		if (!LeanTouch.GuiInUse && TheGame.Instance.CurrentState == GameState.Pause && gameContinuePanel.activeSelf) {
 			AudioManager.Instance.PlayClickSound ();
 			CancelCountDown ();
 		}
@@ -298,7 +298,9 @@ public class GameLogic : MonoBehaviour
 		gameContinuePanel.SetActive (true);
 
 		//显示View
+		continueBtnBg.DOKill ();
 		Sequence se = DOTween.Sequence();
+		se.SetTarget (continueBtnBg);
 		se.SetLoops(-1);
 		se.Append(continueBtnBg.DOScale(1.1f,0.5f).SetEase(Ease.Linear));
 		se.Append(continueBtnBg.DOScale(1f,0.5f).SetEase(Ease.Linear));

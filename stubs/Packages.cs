@@ -135,6 +135,8 @@ namespace DG.Tweening
         public static int DOKill(this Component target, bool complete = false) => DOTween.sPlaying.RemoveAll(t => t.mTarget == target.transform);
 
         public static T SetEase<T>(this T t, Ease ease) where T : Tween => t;
+
+        public static T SetTarget<T>(this T t, Transform target) where T : Tween { t.mTarget = target; return t; }
     }
 }
 

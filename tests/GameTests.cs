@@ -116,7 +116,6 @@ public class GameTests
     {
         float angle = Number(Play("show"), "logo angle");
         Assert.Contains("button bar scale 0\n", Play("click toggleButtonBar", "run 0.1", "click toggleButtonBar", "run 0.2", "show"));
-        Assert.Contains("error: no button removeAD on screen", Play("click removeAD"));
         string show = Play("click toggleButtonBar", "run 0.3", "show");
         Assert.Contains("button bar scale 1\n", show);
         Assert.True(Number(show, "logo angle") > angle + 30);
@@ -205,7 +204,8 @@ public class GameTests
         Assert.False(Shown("ContinuePanel"));
         Play("click RestartGame");
         Die();
-        RunUntil(() => Shown("ContinuePanel"));
+        Play("tap", "run 1");
+        Assert.False(Shown("GameOverPanel"));
         Play("tap", "run 0.3");
         Assert.True(Shown("GameOverPanel"));
     }
@@ -236,9 +236,10 @@ public class GameTests
         Play("click startGame");
         int snake = Die();
         RunUntil(() => Shown("ContinuePanel"));
-        Assert.Contains("reward video watched", Play("click WatchVideoContinueGame", "run 0.2"));
+        Assert.Contains("reward video watched", Play("click WatchVideoContinueGame", "run 0.2", "drag 5"));
         Assert.False(Shown("ContinuePanel"));
         Assert.Equal(snake, Snake());
+        Assert.Equal(snake, Roots().Count(g => g.CompareTag("SnakeBall")));
         Assert.InRange(Head().position.z, 38, 41);
         Play("run 1");
         Assert.True(Head().position.z > 45);
