@@ -105,9 +105,20 @@ public static class Program
         return t == null || t.localScale.x != 0 && Scaled(t.parent);
     }
 
-    private static int Lane(Transform t)
+    public static int Lane(Transform t)
     {
         return (int)Math.Round(t.eulerAngles.z / 45) % 8;
+    }
+
+    public static TextMeshPro CountText(Transform t)
+    {
+        return t.Find("CountText").GetComponent<TextMeshPro>();
+    }
+
+    // The lane objects of the rows, one under each element.
+    public static IEnumerable<Transform> RowElements()
+    {
+        return Enumerable.Range(0, mElements.childCount).Select(i => mElements.GetChild(i).GetChild(0));
     }
 
     private static void Show()
@@ -136,15 +147,14 @@ public static class Program
         float headZ = head ? head.transform.position.z : float.MinValue;
         if (head)
         {
-            Console.WriteLine("snake " + head.transform.Find("CountText").GetComponent<TextMeshPro>().text + ", head in lane " + Lane(head.transform)
+            Console.WriteLine("snake " + CountText(head.transform).text + ", head in lane " + Lane(head.transform)
                 + " at z " + headZ.ToString("0.0", CultureInfo.InvariantCulture));
         }
         Console.WriteLine("tunnel rings " + mTunnel.childCount + ", from z " + mTunnel.GetChild(0).position.z);
-        foreach (IGrouping<float, Transform> row in Enumerable.Range(0, mElements.childCount).Select(i => mElements.GetChild(i).GetChild(0))
-            .Where(e => e.position.z > headZ).GroupBy(e => (float)Math.Round(e.position.z)))
+        foreach (IGrouping<float, Transform> row in RowElements().Where(e => e.position.z > headZ).GroupBy(e => (float)Math.Round(e.position.z)))
         {
             Console.WriteLine("row at z " + row.Key + ": " + string.Join(", ", row.OrderBy(Lane).Select(e => "lane " + Lane(e) + " " + e.name + " "
-                + e.Find("CountText").GetComponent<TextMeshPro>().text)));
+                + CountText(e).text)));
         }
     }
 

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Program;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -34,15 +34,12 @@ public class GameTests
     private static float Number(string text, string before) => float.Parse(Regex.Match(text, before + " ([0-9.]+)").Groups[1].Value);
     private static GameObject[] Roots() => SceneManager.GetActiveScene().GetRootGameObjects();
     private static Transform Head() => Roots().First(g => g.CompareTag("SnakeHead")).transform;
-    private static TextMeshPro Count(Transform t) => t.Find("CountText").GetComponent<TextMeshPro>();
-    private static int Snake() => int.Parse(Count(Head()).text);
-    private static int Lane(Transform t) => (int)Math.Round(t.eulerAngles.z / 45) % 8;
+    private static int Snake() => int.Parse(CountText(Head()).text);
     private static bool Shown(string name) => GameObject.Find(name) != null;
 
     private static List<Transform> Row(float z = float.NaN)
     {
-        Transform elements = GameObject.Find("Elements").transform;
-        return Enumerable.Range(0, elements.childCount).Select(i => elements.GetChild(i).GetChild(0)).Where(e => !(Math.Abs(e.position.z - z) >= 1)).ToList();
+        return RowElements().Where(e => !(Math.Abs(e.position.z - z) >= 1)).ToList();
     }
 
     private static void RunUntil(Func<bool> done)
@@ -59,7 +56,7 @@ public class GameTests
     private static int Die()
     {
         Play("tap");
-        Row(41).ForEach(e => Count(e).text = "99");
+        Row(41).ForEach(e => CountText(e).text = "99");
         RunUntil(() => Head().position.z > 38);
         int snake = Snake();
         RunUntil(() => TheGame.Instance.CurrentState == GameState.Pause);
@@ -168,7 +165,7 @@ public class GameTests
     {
         Play("click startGame", "tap");
         Transform ball = Row(17)[0];
-        Count(ball).text = "3";
+        CountText(ball).text = "3";
         Play("drag " + 162 * Lane(ball), "run 1.2");
         Assert.Equal(7, Snake());
     }
@@ -177,11 +174,11 @@ public class GameTests
     public void BlockHitTakesOneFromBlockAndSnakeScoresAndSpeedsUp()
     {
         Play("click startGame", "tap");
-        Row(41).ForEach(e => Count(e).text = "3");
+        Row(41).ForEach(e => CountText(e).text = "3");
         RunUntil(() => Head().position.z > 38);
         int snake = Snake();
         Transform block = Row(41).First(e => Lane(e) == Lane(Head()));
-        RunUntil(() => Count(block).text == "2");
+        RunUntil(() => CountText(block).text == "2");
         Assert.Equal(snake - 1, Snake());
         Assert.Contains("text Score: 1", Play("show"));
         RunUntil(() => !block);
@@ -260,7 +257,7 @@ public class GameTests
             List<Transform> row = Row();
             int blocks = row.Count(e => e.name == "block");
             kinds += blocks == 8 ? "F" : blocks > 0 ? "M" : "b";
-            Assert.All(row, e => Assert.InRange(int.Parse(Count(e).text), 1, e.name == "ball" ? 5 : 60));
+            Assert.All(row, e => Assert.InRange(int.Parse(CountText(e).text), 1, e.name == "ball" ? 5 : 60));
         }
         Assert.DoesNotMatch("[FM][FM]|bbbb", kinds);
         Assert.Matches("F.*M.*bbb", kinds);
