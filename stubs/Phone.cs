@@ -57,13 +57,13 @@ public static class Phone
 
     public static void PostScore(int score, string leaderboardId)
     {
-        sBest[leaderboardId] = Math.Max(score, sBest.TryGetValue(leaderboardId, out int best) ? best : 0);
+        sBest[leaderboardId] = Math.Max(score, sBest.GetValueOrDefault(leaderboardId));
         Show("score " + score + " posted to " + leaderboardId);
     }
 
     public static void ShowLeaderboard(string leaderboardId)
     {
-        Show("leaderboard " + leaderboardId + ", best " + (sBest.TryGetValue(leaderboardId, out int best) ? best : 0));
+        Show("leaderboard " + leaderboardId + ", best " + sBest.GetValueOrDefault(leaderboardId));
     }
 
     public static void Share(string text, string url, string image) { Show("share \"" + text + "\" " + url + " " + image); }

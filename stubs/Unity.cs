@@ -103,7 +103,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         internal static readonly Dictionary<string, int> sInts = new Dictionary<string, int>();
-        public static int GetInt(string key, int defaultValue = 0) => sInts.TryGetValue(key, out int v) ? v : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => sInts.GetValueOrDefault(key, defaultValue);
         public static void SetInt(string key, int value) { sInts[key] = value; }
     }
 
