@@ -203,7 +203,7 @@ public class CreateBlockandBall : MonoBehaviour {
 	}
 
 	GameObject createBlock(int mBlockStyle,float posZ,float rotationZ,int score){
-		GameObject go = (GameObject)Instantiate (BlockPrefabs [mBlockStyle], new Vector3 (0, 0, posZ), Quaternion.identity);
+		GameObject go = Instantiate (BlockPrefabs [mBlockStyle], new Vector3 (0, 0, posZ), Quaternion.identity);
 		go.transform.eulerAngles = new Vector3 (0f,0f,rotationZ);
 		go.transform.SetParent (this.transform);
 		//设置数量
@@ -214,7 +214,7 @@ public class CreateBlockandBall : MonoBehaviour {
 	}
 
 	GameObject createBall(float posZ,float rotationZ){
-		GameObject go = (GameObject)Instantiate (BallPrefabs, new Vector3 (0, 0, posZ), Quaternion.identity);
+		GameObject go = Instantiate (BallPrefabs, new Vector3 (0, 0, posZ), Quaternion.identity);
 		go.transform.eulerAngles = new Vector3 (0f,0f,rotationZ+mBallAngleOffset);
 		go.transform.SetParent (this.transform);
 

@@ -29,7 +29,7 @@ public class CreateCylinder : MonoBehaviour {
         if (lastPositionZ - snakeTransform.position.z < frontDistanceToAdd)
         {
             lastPositionZ += 12f;
-            GameObject go = (GameObject)Instantiate(CylinderPrefabs, new Vector3(0, 0, lastPositionZ), Quaternion.identity);
+            GameObject go = Instantiate(CylinderPrefabs, new Vector3(0, 0, lastPositionZ), Quaternion.identity);
 			go.transform.SetParent (this.transform);
 		}
 	}

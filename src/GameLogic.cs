@@ -71,9 +71,9 @@ public class GameLogic : MonoBehaviour
 
 	private void SetSnakeHead (GameObject snakehead){
 		body = snakehead.transform.GetComponent<Rigidbody> ();
-		mSnakeHeadBehaviour = (SnakeHeadBehaviour)snakehead.AddComponent<SnakeHeadBehaviour> ();
+		mSnakeHeadBehaviour = snakehead.AddComponent<SnakeHeadBehaviour> ();
 
-		SphereCollider col = (SphereCollider)snakehead.GetComponent <SphereCollider> ();
+		SphereCollider col = snakehead.GetComponent <SphereCollider> ();
 		col.enabled = true;
 
 		snakehead.tag = "SnakeHead";
@@ -81,7 +81,7 @@ public class GameLogic : MonoBehaviour
 	}
 
 	private GameObject CreateSnakeBall(float posZ,float rotationZ){
-		GameObject go = (GameObject)Instantiate (SnakeHeadPrefabs, new Vector3 (0, 0, posZ), Quaternion.identity);
+		GameObject go = Instantiate (SnakeHeadPrefabs, new Vector3 (0, 0, posZ), Quaternion.identity);
 		go.transform.eulerAngles = new Vector3 (0f,0f,rotationZ);
 		go.tag = "SnakeBall";
 		mSnakeBalls.Add (go);
@@ -89,7 +89,7 @@ public class GameLogic : MonoBehaviour
 	}
 
 	private void AddExplodeEffect(float posZ,float rotationZ){
-		GameObject go = (GameObject)Instantiate (ExplodeEffect, new Vector3 (0, 0, posZ), Quaternion.identity);
+		GameObject go = Instantiate (ExplodeEffect, new Vector3 (0, 0, posZ), Quaternion.identity);
 		go.transform.eulerAngles = new Vector3 (0f,0f,rotationZ);
 	}
 
@@ -202,7 +202,7 @@ public class GameLogic : MonoBehaviour
 			Transform blockT = block.transform.parent;
 
 
-			Transform textT = blockT.transform.Find ("block/CountText");
+			Transform textT = blockT.Find ("block/CountText");
 			TextMeshPro countText = textT.GetComponent<TextMeshPro> ();
 
 			//获取到当前数量

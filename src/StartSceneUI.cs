@@ -115,13 +115,13 @@ public class StartSceneUI : MonoBehaviour
         AudioManager.Instance.PlayClickSound();
         // Exact comparisons mean a tap during the 0.2 second tween, when scale is between 0 and 1,
         // does nothing.
-        if (buttonBarTransform.transform.localScale.x == 1)
+        if (buttonBarTransform.localScale.x == 1)
         {
             // Killing running tweens first stops an old scale tween from fighting the new one.
             buttonBarTransform.DOKill();
             buttonBarTransform.DOScaleX(0, 0.2f);
         }
-        else if (buttonBarTransform.transform.localScale.x == 0)
+        else if (buttonBarTransform.localScale.x == 0)
         {
             buttonBarTransform.DOKill();
             buttonBarTransform.DOScaleX(1, 0.2f);
