@@ -76,14 +76,14 @@ public class GameLogic : MonoBehaviour
 		SphereCollider col = snakehead.GetComponent <SphereCollider> ();
 		col.enabled = true;
 
-		snakehead.tag = "SnakeHead";
+		snakehead.tag = Tags.SnakeHead;
 		mSnakehead = snakehead;
 	}
 
 	private GameObject CreateSnakeBall(float posZ,float rotationZ){
 		GameObject go = Instantiate (SnakeHeadPrefabs, new Vector3 (0, 0, posZ), Quaternion.identity);
 		go.transform.eulerAngles = new Vector3 (0f,0f,rotationZ);
-		go.tag = "SnakeBall";
+		go.tag = Tags.SnakeBall;
 		mSnakeBalls.Add (go);
 		return go;
 	}
@@ -349,11 +349,11 @@ public class GameLogic : MonoBehaviour
 		gameContinuePanel.SetActive (false);
 		gameOverPanel.SetActive (true);
 		gameOverScoreText.SetText (string.Empty+currentScore);
-		int bestScore = GamePlayerPrefs.GetInt ("KEY_BEST_SCORE");
+		int bestScore = GamePlayerPrefs.GetInt (GameConstans.KEY_BEST_SCORE);
 		bestScoreText.SetText (string.Empty+bestScore);
 		if (currentScore > bestScore) {
-			GamePlayerPrefs.SetInt ("KEY_BEST_SCORE", currentScore);
-			CrossPlatform.Instance.PostScore (currentScore,"YOUR_LEADERBOARD_ID");
+			GamePlayerPrefs.SetInt (GameConstans.KEY_BEST_SCORE, currentScore);
+			CrossPlatform.Instance.PostScore (currentScore,PlatformConstants.leaderboard_id);
 		}
 		ADManager.showBannerAD (true);
 		ADManager.ShowScreenAD ();
@@ -388,7 +388,7 @@ public class GameLogic : MonoBehaviour
 
 	public void showLeaderborad(){
 		AudioManager.Instance.PlayClickSound ();
-		CrossPlatform.Instance.ShowLeaderboard("YOUR_LEADERBOARD_ID");
+		CrossPlatform.Instance.ShowLeaderboard(PlatformConstants.leaderboard_id);
 	}
 
 	public void shareGame(){

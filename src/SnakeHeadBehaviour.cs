@@ -17,9 +17,9 @@ public class SnakeHeadBehaviour : MonoBehaviour {
 
 	void OnTriggerEnter(Collider other) {
 		if (TheGame.Instance.CurrentState == GameState.Playing) {
-			if (other.gameObject.CompareTag ("Ball")) {
+			if (other.gameObject.CompareTag (Tags.Ball)) {
 				mGamelogic.HandleCollectBall (other.gameObject);
-			} else if (other.gameObject.CompareTag ("Block")) {
+			} else if (other.gameObject.CompareTag (Tags.Block)) {
 				mGamelogic.HandleCollisionBlock (other.gameObject);
 			}
 		}
