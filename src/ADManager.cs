@@ -40,7 +40,7 @@ public static class ADManager
     }
 
     /// <summary>
-    /// A video watched to its end raises OnRewardVideoCompleteEvent; its closing, OnWaittingTaskFinishedEvent.
+    /// A video watched to its end raises OnRewardVideoCompleteEvent; its closing, OnWaitingTaskFinishedEvent.
     /// </summary>
     public static void ShowRewardAD()
     {
@@ -48,7 +48,7 @@ public static class ADManager
         {
             CrossPlatform.Instance.OnRewardVideoCompleteEvent.Invoke();
         }
-        CrossPlatform.Instance.OnWaittingTaskFinishedEvent.Invoke();
+        CrossPlatform.Instance.OnWaitingTaskFinishedEvent.Invoke();
     }
 
     public static void CloseAllADForever()

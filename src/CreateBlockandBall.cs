@@ -99,7 +99,7 @@ public class CreateBlockandBall : MonoBehaviour {
 		CreateElement (eleType, false);
 	}
 
-	void CreateElement(ElementType elementType,bool isFisrt){
+	void CreateElement(ElementType elementType,bool isFirst){
 		GameObject[] elements = new GameObject[ELEMENT_COUNT];
 		for (int index = 0; index < ELEMENT_COUNT; index++) {
 			elements [index] = null;
@@ -107,26 +107,26 @@ public class CreateBlockandBall : MonoBehaviour {
 
 		lastPositionZ += 36f/3;
 
-		int mBallCount = TheGame.Instance.CurrentBalls;
+		int ballCount = TheGame.Instance.CurrentBalls;
 	
 
 		if (elementType == ElementType.FullBlock) {
 			mRandomBlockStyle = Random.Range (0,BlockPrefabs.Length);
 			int randomCount = Random.Range (0,3);
 			int x = 60;
-			if (isFisrt) {
+			if (isFirst) {
 				x = 2;
 			}
 			int exceptIndex = Random.Range (0, ELEMENT_COUNT);
 			for (int i = 0; i < ELEMENT_COUNT; i++) {
 				int blockScore = 0;
-				if (!isFisrt) {
+				if (!isFirst) {
 					//确保在合理范围内
 					blockScore = 5 + Random.Range (0, x-5);
 					if (exceptIndex == i) {
 						//确定一个快，他的数量是小于上一个的小球数量的。
-						int bai = 1 + Random.Range (0,mBallCount > 15 ? 15 : mBallCount + 1);
-						int left = mBallCount - bai;
+						int spare = 1 + Random.Range (0,ballCount > 15 ? 15 : ballCount + 1);
+						int left = ballCount - spare;
 						if (left < 15 && left > 0) {
 							blockScore = 1+Random.Range(0,left);
 						} else {
@@ -202,13 +202,13 @@ public class CreateBlockandBall : MonoBehaviour {
 		}
 	}
 
-	GameObject createBlock(int mBlockStyle,float posZ,float rotationZ,int score){
-		GameObject go = Instantiate (BlockPrefabs [mBlockStyle], new Vector3 (0, 0, posZ), Quaternion.identity);
+	GameObject createBlock(int blockStyle,float posZ,float rotationZ,int score){
+		GameObject go = Instantiate (BlockPrefabs [blockStyle], new Vector3 (0, 0, posZ), Quaternion.identity);
 		go.transform.eulerAngles = new Vector3 (0f,0f,rotationZ);
 		go.transform.SetParent (this.transform);
 		//设置数量
-		Transform CounttextT = go.transform.Find ("block/CountText");
-		TextMeshPro countText = CounttextT.GetComponent<TextMeshPro> ();
+		Transform countTextT = go.transform.Find ("block/CountText");
+		TextMeshPro countText = countTextT.GetComponent<TextMeshPro> ();
 		countText.text = score+string.Empty;
 		return go;
 	}
@@ -219,8 +219,8 @@ public class CreateBlockandBall : MonoBehaviour {
 		go.transform.SetParent (this.transform);
 
 		//设置数量
-		Transform CounttextT = go.transform.Find ("ball/CountText");
-		TextMeshPro countText = CounttextT.GetComponent<TextMeshPro> ();
+		Transform countTextT = go.transform.Find ("ball/CountText");
+		TextMeshPro countText = countTextT.GetComponent<TextMeshPro> ();
 		int count = 1+Random.Range(0,5);
 		countText.text = count+string.Empty;
 

@@ -9,7 +9,7 @@ public class CrossPlatform
     private static CrossPlatform sInstance = null;
 
     public UnityEvent OnRewardVideoCompleteEvent = new UnityEvent();
-    public UnityEvent OnWaittingTaskFinishedEvent = new UnityEvent();
+    public UnityEvent OnWaitingTaskFinishedEvent = new UnityEvent();
     public UnityEvent<string> OnIAPRestoreFinishedEvent = new UnityEvent<string>();
     /// <summary>
     /// Answers "itemId:1" when paid and "itemId:0" when not.

@@ -147,7 +147,7 @@ public class GameLogic : MonoBehaviour
 
 
 		CrossPlatform.Instance.OnRewardVideoCompleteEvent.AddListener(OnVideoWatched);
-		CrossPlatform.Instance.OnWaittingTaskFinishedEvent.AddListener(OnWaitingTaskFinished);
+		CrossPlatform.Instance.OnWaitingTaskFinishedEvent.AddListener(OnWaitingTaskFinished);
 	}
 
 	void OnDisable ()
@@ -156,7 +156,7 @@ public class GameLogic : MonoBehaviour
 		LeanTouch.OnFingerTap -= OnTap;
 
 		CrossPlatform.Instance.OnRewardVideoCompleteEvent.RemoveListener(OnVideoWatched);
-		CrossPlatform.Instance.OnWaittingTaskFinishedEvent.RemoveListener(OnWaitingTaskFinished);
+		CrossPlatform.Instance.OnWaitingTaskFinishedEvent.RemoveListener(OnWaitingTaskFinished);
 	}
 
 	private void OnGesture(List<LeanFinger> finger){
@@ -222,7 +222,7 @@ public class GameLogic : MonoBehaviour
 			TheGame.Instance.CurrentBalls--;
 			if (TheGame.Instance.CurrentBalls <0) {
 				DestroyObject (mSnakehead);
-                HandGameOver();
+                HandleGameOver();
 			} else {
 				if (count > 0) {
 					countText.text = count+string.Empty;
@@ -248,7 +248,7 @@ public class GameLogic : MonoBehaviour
 			DestroyObject (mSnakehead);
 			Destroy (block);
 
-			HandGameOver ();
+			HandleGameOver ();
 		}
 	}
 
@@ -279,7 +279,7 @@ public class GameLogic : MonoBehaviour
 		}
 	}
 
-	public void HandGameOver()
+	public void HandleGameOver()
 	{		
 		if (TheGame.Instance.CurrentState == GameState.Playing) {
 			AudioManager.Instance.PlaySound (gameOverSound);
@@ -412,9 +412,9 @@ public class GameLogic : MonoBehaviour
 
 	public void OnWaitingTaskFinished()
 	{
-		StartCoroutine(watchViedoContinueFailed());
+		StartCoroutine(watchVideoContinueFailed());
 	}
-	IEnumerator watchViedoContinueFailed(){
+	IEnumerator watchVideoContinueFailed(){
 		yield return new WaitForSeconds(0.5f);
 
 		if (TheGame.Instance.CurrentState == GameState.Pause) {

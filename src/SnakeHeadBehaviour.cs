@@ -3,10 +3,10 @@ using DG.Tweening;
 using TMPro;
 
 public class SnakeHeadBehaviour : MonoBehaviour {
-	private GameLogic mGamelogic;
+	private GameLogic mGameLogic;
 	private TextMeshPro mCountText;
 	void Awake () {
-		mGamelogic = GameObject.Find ("GameLogic").GetComponent<GameLogic>();
+		mGameLogic = GameObject.Find ("GameLogic").GetComponent<GameLogic>();
 		Transform textT = this.transform.Find ("CountText");
 		mCountText = textT.GetComponent<TextMeshPro> ();
 		mCountText.gameObject.SetActive (true);
@@ -18,9 +18,9 @@ public class SnakeHeadBehaviour : MonoBehaviour {
 	void OnTriggerEnter(Collider other) {
 		if (TheGame.Instance.CurrentState == GameState.Playing) {
 			if (other.gameObject.CompareTag (Tags.Ball)) {
-				mGamelogic.HandleCollectBall (other.gameObject);
+				mGameLogic.HandleCollectBall (other.gameObject);
 			} else if (other.gameObject.CompareTag (Tags.Block)) {
-				mGamelogic.HandleCollisionBlock (other.gameObject);
+				mGameLogic.HandleCollisionBlock (other.gameObject);
 			}
 		}
 	}
