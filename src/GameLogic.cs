@@ -186,8 +186,7 @@ public class GameLogic : MonoBehaviour
 		TextMeshPro countText = textT.GetComponent<TextMeshPro> ();
 
 		//获取到当前数量
-		string strCount = countText.text;
-		int ballCount = MyUtils.GetInt (strCount);
+		int ballCount = MyUtils.GetInt (countText.text);
 		setCurrentBalls (TheGame.Instance.CurrentBalls + ballCount);
 
 		AddSnakeBallToLast (ballCount);
@@ -206,8 +205,7 @@ public class GameLogic : MonoBehaviour
 			TextMeshPro countText = textT.GetComponent<TextMeshPro> ();
 
 			//获取到当前数量
-			string strCount = countText.text;
-			int count = MyUtils.GetInt (strCount)-1;
+			int count = MyUtils.GetInt (countText.text)-1;
 
 			AddExplodeEffect (mSnakehead.transform.position.z+1,mSnakehead.transform.eulerAngles.z);
 
