@@ -143,7 +143,7 @@ public static class Program
         {
             return;
         }
-        GameObject head = shown.FirstOrDefault(g => g.CompareTag("SnakeHead"));
+        GameObject head = shown.FirstOrDefault(g => g.CompareTag(Tags.SnakeHead));
         float headZ = head ? head.transform.position.z : float.MinValue;
         if (head)
         {

@@ -33,7 +33,7 @@ public class GameTests
     private static string Play(params string[] commands) => Capture(() => Array.ForEach(commands, Program.Command));
     private static float Number(string text, string before) => float.Parse(Regex.Match(text, before + " ([0-9.]+)").Groups[1].Value);
     private static GameObject[] Roots() => SceneManager.GetActiveScene().GetRootGameObjects();
-    private static Transform Head() => Roots().First(g => g.CompareTag("SnakeHead")).transform;
+    private static Transform Head() => Roots().First(g => g.CompareTag(Tags.SnakeHead)).transform;
     private static int Snake() => int.Parse(CountText(Head()).text);
     private static bool Shown(string name) => GameObject.Find(name) != null;
 
@@ -141,10 +141,10 @@ public class GameTests
         string output = Play("click startGame", "drag 5", "show");
         Assert.Contains("banner ad hidden", output);
         Assert.Contains("text Score: 0", output);
-        Assert.Equal(4, Roots().Count(g => g.CompareTag("SnakeBall")));
+        Assert.Equal(4, Roots().Count(g => g.CompareTag(Tags.SnakeBall)));
         Assert.Equal(1, Number(Play("drag 162", "run 2", "show"), "head in lane"));
         Assert.InRange(Head().position.z, 29, 31.5f);
-        List<Transform> body = Roots().Where(g => g.CompareTag("SnakeBall")).Select(g => g.transform).OrderByDescending(t => t.position.z).ToList();
+        List<Transform> body = Roots().Where(g => g.CompareTag(Tags.SnakeBall)).Select(g => g.transform).OrderByDescending(t => t.position.z).ToList();
         Assert.InRange(Head().position.z - body[0].position.z, 0.9f, 1.4f);
         Assert.InRange(body[0].position.z - body[1].position.z, 1.9f, 2.1f);
         Assert.InRange(body[0].eulerAngles.z, 44, 46);
@@ -236,7 +236,7 @@ public class GameTests
         Assert.Contains("reward video watched", Play("click WatchVideoContinueGame", "run 0.2", "drag 5"));
         Assert.False(Shown("ContinuePanel"));
         Assert.Equal(snake, Snake());
-        Assert.Equal(snake, Roots().Count(g => g.CompareTag("SnakeBall")));
+        Assert.Equal(snake, Roots().Count(g => g.CompareTag(Tags.SnakeBall)));
         Assert.InRange(Head().position.z, 38, 41);
         Play("run 1");
         Assert.True(Head().position.z > 45);
